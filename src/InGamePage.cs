@@ -11,7 +11,7 @@ public class InGamePage : BaseUI {
     public void Show()
     {
         FadeInCanvasGroup();//整个父物体主界面
-        if(Localization.Instance.language==SystemLanguage.Chinese)
+        if(Localization.Instance.language==Language.Chinese)
         {
             return;
         }
@@ -90,7 +90,7 @@ public class InGamePage : BaseUI {
         Transform panelPause = transform.Find("PanelPause");
         Game.Instance.PauseGame();
         FadeInCanvasGroup(panelPause, 0.3f);
-        if(Localization.Instance.language==SystemLanguage.Chinese)
+        if(Localization.Instance.language==Language.Chinese)
         {
             return;
         }
@@ -111,7 +111,7 @@ public class InGamePage : BaseUI {
     GameObject btn_freeCion;
     void Update()
     {
-        if (Localization.Instance.language == SystemLanguage.Chinese)
+        if (Localization.Instance.language == Language.Chinese)
         {
             return;
         }

@@ -222,20 +222,19 @@ public class ShopPage : MonoBehaviour
 
         List<int> currentTabRemainingID = new List<int>();
 
-        // Only ids matching slot indices 0 to 8 become candidates, so the pick is drawn from the
-        // first nine ids whatever the open tab.
+        // The candidates are the open tab's unowned ids.
         for (int i = 0; i < container.childCount; i++)
         {
-            if (remainingItems.ContainsKey(i))
+            if (remainingItems.ContainsKey(i + currentPage * 9))
             {
-                currentTabRemainingID.Add(i);
+                currentTabRemainingID.Add(i + currentPage * 9);
             }
         }
 
 
-        // More than one item left plays ten flashes before unlocking; with exactly one, it is
+        // More than one candidate plays ten flashes before unlocking; with exactly one, it is
         // unlocked straight away.
-        if (remainingItems.Count > 1)
+        if (currentTabRemainingID.Count > 1)
         {
             Flash(currentTabRemainingID, 10);
         }
@@ -259,12 +258,10 @@ public class ShopPage : MonoBehaviour
             copy.Add(item);
         }
 
-        // With a single candidate equal to currentID the copy becomes empty and Random.Range(0, 0)
-        // gives 0, which throws on indexing.
         copy.Remove(currentID);
         int target = copy[UnityEngine.Random.Range(0, copy.Count)];
         currentID = target;
-        slot_flash.transform.localPosition = slotList[target].transform.localPosition;
+        slot_flash.transform.localPosition = slotList[GetSlotID(target)].transform.localPosition;
         if (--_flashTimes <= 0)
         {
             DOVirtual.DelayedCall(0.5f, () => { slot_flash.gameObject.SetActive(false); Unlock(currentID); });

@@ -1,0 +1,4 @@
+public enum FreeAdName
+{
+    Win, Shop, Gameing
+}

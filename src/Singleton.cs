@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : Singleton<T>
+{
+    public static T Instance;
+
+    protected virtual void Awake()
+    {
+        Instance = (T)this;
+    }
+}
