@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,13 +19,14 @@ public abstract class Play : IDisposable
     readonly StringWriter log = new StringWriter();
     protected readonly string Prefs = Path.GetTempFileName();
 
-    protected void Start(string language = "English", bool android = false, bool offline = false)
+    protected void Start(string language = "English", bool android = false, bool offline = false, int coins = 0)
     {
         Console.SetOut(log);
         PlayerPrefs.path = Prefs;
-        // A new run of the program starts with the static classes' fields as their initializers set them.
-        typeof(DataManager).TypeInitializer.Invoke(null, null);
-        typeof(EventManager).TypeInitializer.Invoke(null, null);
+        if (coins > 0) PlayerPrefs.SetInt("Coin", coins);
+        // A new run of the program: the static classes start again as their first use sets them up.
+        DataManager.Coin = Saver.GetCoin();
+        typeof(EventManager).GetField("events", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new Dictionary<string, UnityEvent>());
         Host.Start(language, android, offline, Prefs);
     }
 
@@ -32,6 +36,9 @@ public abstract class Play : IDisposable
     }
 
     protected string Log => log.ToString();
+
+    /// <summary>Plays level 1 from the start page to its win page.</summary>
+    protected static void Win() => Do("click UI/StartPage/btn_start", "wait 1", "swipe right", "wait 1", "swipe down", "wait 1", "swipe right", "wait 2");
 
     protected static GameObject Object(string path) => EngineLoop.Find(path);
 
