@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -37,8 +38,17 @@ public abstract class Play : IDisposable
 
     protected string Log => log.ToString();
 
+    protected int Count(string text) => Regex.Matches(Log, Regex.Escape(text)).Count;
+
+    /// <summary>The swipes that clear level 1, and the wait for its win page.</summary>
+    protected static readonly string[] Level1 = { "wait 1", "swipe right", "wait 1", "swipe down", "wait 1", "swipe right", "wait 2" };
+
     /// <summary>Plays level 1 from the start page to its win page.</summary>
-    protected static void Win() => Do("click UI/StartPage/btn_start", "wait 1", "swipe right", "wait 1", "swipe down", "wait 1", "swipe right", "wait 2");
+    protected static void Win()
+    {
+        Do("click UI/StartPage/btn_start");
+        Do(Level1);
+    }
 
     protected static GameObject Object(string path) => EngineLoop.Find(path);
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -10,8 +9,6 @@ public class RuleTests : Play
 
     /// <summary>Plays level 2's layout (levels 2 and 6) from the start page to its win page.</summary>
     static void WinSecondLayout() => Do("click UI/StartPage/btn_start", "wait 1", "swipe down", "wait 1", "swipe right", "wait 1", "swipe up", "wait 1", "swipe down", "wait 2");
-
-    int Count(string text) => Regex.Matches(Log, Regex.Escape(text)).Count;
 
     [Fact]
     public void SlideStopsBeforeAGapAndAtTheEdge()
