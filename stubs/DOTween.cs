@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InBack, OutBack }
+    public enum Ease { Linear, InSine, OutSine, InBack, OutBack }
 
     public delegate void TweenCallback();
 
@@ -142,7 +142,7 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
             if (t != null) t.killed = true;
         }

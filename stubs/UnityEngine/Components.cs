@@ -53,16 +53,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public bool isPlaying { get; private set; }
-        /// <summary>The last clip played once, and at what volume.</summary>
-        public string lastShot;
 
-        public void Play() => isPlaying = true;
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
-        {
-            lastShot = clip?.name;
-            Console.WriteLine("sound: " + lastShot + " at " + volume * volumeScale);
-        }
+        public void Play() => Console.WriteLine("music: " + clip?.name + " at " + volume);
+        public void PlayOneShot(AudioClip clip) => Console.WriteLine("sound: " + clip?.name + " at " + volume);
     }
 }

@@ -25,7 +25,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.tweens.Clear();
             started = false;
             frameCount = 0;
-            Time.time = Time.unscaledTime = 0;
+            Time.time = 0;
             Time.timeScale = 1;
             Random.rng = new System.Random(1);
             Input.Reset();
@@ -51,7 +51,6 @@ namespace UnityEngine
         {
             frameCount++;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.unscaledDeltaTime;
             Input.NextFrame();
             foreach (var b in Running()) if (!b.started) { b.started = true; Call(b, "Start"); }
             foreach (var b in Running()) if (b.started) Call(b, "Update");
@@ -112,7 +111,7 @@ namespace UnityEngine
                     case CanvasGroup x: if (x.alpha != 1) parts.Add("alpha " + x.alpha.ToString("0.##")); break;
                 }
             if (t.localScale.x != 1 || t.localScale.y != 1) parts.Add("scale " + (Vector2)t.localScale);
-            if (t.position.magnitude > 0) parts.Add("at " + t.position);
+            if (t.position.x != 0 || t.position.y != 0 || t.position.z != 0) parts.Add("at " + t.position);
             return string.Join(" ", parts);
         }
 

@@ -25,11 +25,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return go.Clone(null, true);
-            if (original is Component c) return c.gameObject.Clone(null, true).GetComponent(c.GetType());
-            var copy = (Object)original.MemberwiseClone();
-            copy.name = original.name + "(Clone)";
-            return copy;
+            return ((GameObject)original).Clone(null, true);
         }
 
         public static void Destroy(Object obj, float t = 0)
@@ -117,7 +113,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         internal virtual Component Copy() => (Component)MemberwiseClone();
     }
 

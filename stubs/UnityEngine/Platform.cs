@@ -7,10 +7,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Space, Escape, Return, Backspace, LeftArrow, RightArrow, UpArrow, DownArrow }
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
-    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional, French, German, Japanese, Unknown }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum KeyCode { Space, Escape, Return }
+    public enum RuntimePlatform { LinuxPlayer, Android }
+    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Input
     {
