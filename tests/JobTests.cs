@@ -17,6 +17,10 @@ public class JobTests : Play
         Assert.NotEqual(1f, Object("UI/StartPage/btn_start").transform.localScale.x);
         Assert.NotEqual(Vector2.zero, Object("UI/StartPage/bg").GetComponent<UnityEngine.UI.Image>().material.offset);
         Assert.Equal("bgm", Object("Game").GetComponents<AudioSource>()[1].clip.name);
+        Start("Chinese");
+        Assert.True(Shown("UI/LOGO"));
+        Do("wait 2.1");
+        Assert.False(Shown("UI/LOGO"));
     }
 
     [Fact]
