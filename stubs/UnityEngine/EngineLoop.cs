@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static List<MonsterLove.StateMachine.StateMachine> machines = new List<MonsterLove.StateMachine.StateMachine>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static bool started;
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         /// <summary>Clears the scene and the engine's state, as a new run of the program has it.</summary>
         public static void Reset()
@@ -35,7 +35,7 @@ namespace UnityEngine
         public static void Start()
         {
             started = true;
-            var active = Behaviours().Where(b => b.gameObject.activeInHierarchy).ToList();
+            var active = Active();
             foreach (var b in active) Wake(b);
             foreach (var b in active) if (b.enabled) Call(b, "OnEnable");
             Pause(false);
@@ -43,7 +43,7 @@ namespace UnityEngine
 
         public static void Pause(bool paused)
         {
-            foreach (var b in Behaviours().Where(b => b.gameObject.activeInHierarchy).ToList()) Call(b, "OnApplicationPause", paused);
+            foreach (var b in Active()) Call(b, "OnApplicationPause", paused);
         }
 
         /// <summary>One frame of Time.Step game time: input, Starts, Updates, state machines, coroutines, invokes, tweens, destroys.</summary>
@@ -121,6 +121,9 @@ namespace UnityEngine
             return gos.SelectMany(o => o.components).OfType<MonoBehaviour>();
         }
 
+        /// <summary>The components under root (the whole scene when null) whose objects are active in the hierarchy.</summary>
+        internal static List<MonoBehaviour> Active(GameObject root = null) => Behaviours(root).Where(b => b.gameObject.activeInHierarchy).ToList();
+
         static List<MonoBehaviour> Running() => Behaviours().Where(b => b.enabled && b.awoken && b.gameObject.activeInHierarchy).ToList();
 
         static void Wake(MonoBehaviour b)
@@ -132,7 +135,11 @@ namespace UnityEngine
 
         internal static void Added(Component c)
         {
-            if (!started || !(c is MonoBehaviour b) || !c.gameObject.inScene || !c.gameObject.activeInHierarchy) return;
+            if (started && c is MonoBehaviour b && c.gameObject.inScene && c.gameObject.activeInHierarchy) Enable(b);
+        }
+
+        static void Enable(MonoBehaviour b)
+        {
             Wake(b);
             if (b.enabled) Call(b, "OnEnable");
         }
@@ -140,13 +147,9 @@ namespace UnityEngine
         internal static void Activity(GameObject go, List<MonoBehaviour> before)
         {
             if (!started || !go.inScene) return;
-            var now = Behaviours(go).Where(b => b.gameObject.activeInHierarchy).ToList();
+            var now = Active(go);
             foreach (var b in before.Except(now)) if (b.enabled) Call(b, "OnDisable");
-            foreach (var b in now.Except(before))
-            {
-                Wake(b);
-                if (b.enabled) Call(b, "OnEnable");
-            }
+            foreach (var b in now.Except(before)) Enable(b);
         }
 
         internal static void Resume(Coroutine co)

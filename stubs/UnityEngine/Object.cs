@@ -62,7 +62,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (active == value) return;
-            var before = EngineLoop.Behaviours(this).Where(b => b.gameObject.activeInHierarchy).ToList();
+            var before = EngineLoop.Active(this);
             active = value;
             EngineLoop.Activity(this, before);
         }
@@ -192,7 +192,7 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             var world = position;
-            var before = EngineLoop.Behaviours(gameObject).Where(b => b.gameObject.activeInHierarchy).ToList();
+            var before = EngineLoop.Active(gameObject);
             parentTransform?.children.Remove(this);
             parentTransform = p;
             p?.children.Add(this);
