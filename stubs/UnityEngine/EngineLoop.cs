@@ -105,6 +105,7 @@ namespace UnityEngine
                     case UI.Image x:
                         if (x.sprite != null) parts.Add("sprite " + x.sprite.name);
                         if (x.fillAmount != 1) parts.Add("fill " + x.fillAmount.ToString("0.##"));
+                        if (x.color.a != 1) parts.Add("alpha " + x.color.a.ToString("0.##"));
                         break;
                     case MeshFilter x: parts.Add("mesh " + (x.mesh == null ? "none" : x.mesh.name)); break;
                     case UI.Button x: if (!x.interactable) parts.Add("(disabled)"); break;
