@@ -66,8 +66,7 @@ public class ButtonAnimation : EventTrigger
 
     public void ClearAnimation()
     {
-        // This kills all tweens targeting this transform, including the unnamed press and exit
-        // sequences.
+        // This kills the tweens made on this transform, not the sequences that nest them.
         DOTween.Kill(transform);
         seqIdle.Kill();
     }

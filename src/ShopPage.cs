@@ -350,12 +350,8 @@ public class ShopPage : MonoBehaviour
         }
         else
         {
-            if (currentPage == 1)
-            {
-                priceOBJ.gameObject.SetActive(true);
-                btn_buy.gameObject.SetActive(true);
-            }
-            else
+            // On page 1, CheckAllDone has already shown the buy, or hidden it once all 18 are owned.
+            if (currentPage == 0)
             {
                 priceOBJ.gameObject.SetActive(false);
                 btn_buy.gameObject.SetActive(false);

@@ -36,8 +36,6 @@ namespace DG.Tweening
 
         internal virtual void Restart() => started = false;
 
-        internal virtual bool Has(object t) => target == t;
-
         internal void Complete()
         {
             completed = true;
@@ -75,8 +73,6 @@ namespace DG.Tweening
         }
 
         internal override void Restart() => items.ForEach(i => { i.completed = false; i.Restart(); });
-
-        internal override bool Has(object t) => items.Any(i => i.Has(t));
     }
 
     public static class DOTween
@@ -85,7 +81,7 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => Add(new Sequence());
 
-        public static void Kill(object target) => tweens.Where(t => t.Has(target)).ToList().ForEach(t => t.killed = true);
+        public static void Kill(object target) => tweens.Where(t => t.target == target).ToList().ForEach(t => t.killed = true);
 
         internal static T Add<T>(T t) where T : Tween
         {

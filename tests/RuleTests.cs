@@ -82,6 +82,13 @@ public class RuleTests : Play
         Assert.False(Shown(Buy));
         Assert.False(Object("UI/WinPage/btn_shop/pip").activeSelf);
         Assert.All(Enumerable.Range(0, 9), i => Assert.True(Shown("UI/ShopPage/Mainboard/Container/slot" + i + "/item")));
+        // The player closes the shop, comes back later and opens it afresh with all 18 owned.
+        Do("click UI/ShopPage/Mainboard/btn_close", "wait 1");
+        Start();
+        Win();
+        Do("click UI/WinPage/btn_collect", "wait 2", "click UI/WinPage/btn_shop", "wait 2");
+        Assert.Equal(0, Object("UI/ShopPage/Mainboard").transform.localPosition.y);
+        Assert.False(Shown(Buy));
     }
 
     [Fact]
