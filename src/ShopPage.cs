@@ -69,6 +69,8 @@ public class ShopPage : MonoBehaviour
         }
         
 
+        // A fade-out still running from Hide is killed, so its callback cannot close the shop again.
+        DOTween.Kill(gameObject.GetComponent<CanvasGroup>());
         gameObject.GetComponent<CanvasGroup>().alpha = 0;
         gameObject.GetComponent<CanvasGroup>().DOFade(1, 0.3f);
 
@@ -152,15 +154,15 @@ public class ShopPage : MonoBehaviour
 
         unlockedItems = Saver.GetItem();
 
-        // Unlocks items in order: with n owned, the next id is n, which holds only while ids are
-        // owned without gaps from zero.
-        int index = unlockedItems.Count;
+        // Unlocks items in order: the next id is the lowest one not yet owned.
+        int index = 0;
+        while (unlockedItems.ContainsKey(index)) index++;
         Unlock(index);
     }
 
     /// <summary>
     /// Charges the current price unless isFree, then saves the item, refreshes the slot and price,
-    /// and re-enables the buttons hidden by UnlockRandom.
+    /// and re-enables the buttons hidden and the tabs turned off by UnlockRandom.
     /// </summary>
     public void Unlock(int id, bool isFree = false)
     {
@@ -174,6 +176,7 @@ public class ShopPage : MonoBehaviour
 
         btn_buy.gameObject.SetActive(true);
         mainboard.Find("btn_close").gameObject.SetActive(true);
+        foreach (Transform tab in transform.Find("Tabs")) tab.GetComponent<Button>().interactable = true;
 
         //unlock
         ItemDataBase o = Game.Instance.itemList[id];
@@ -202,10 +205,11 @@ public class ShopPage : MonoBehaviour
 
     public void UnlockRandom()
     {
-        // Buy and close stay hidden during the flash animation so it cannot be started twice or
-        // the shop closed midway; Unlock turns them back on.
+        // Buy and close stay hidden and the tabs off during the flash animation so it cannot be
+        // started twice, the shop closed or the page changed midway; Unlock turns them back on.
         btn_buy.gameObject.SetActive(false);
         mainboard.Find("btn_close").gameObject.SetActive(false);
+        foreach (Transform tab in transform.Find("Tabs")) tab.GetComponent<Button>().interactable = false;
         List<ItemDataBase> itemList = Game.Instance.itemList;
         Dictionary<int, string> remainingItems = new Dictionary<int, string>();
         Dictionary<int, string> unlockedItems = new Dictionary<int, string>();
@@ -381,13 +385,12 @@ public class ShopPage : MonoBehaviour
 
         ItemCamera.Instance.UpdateItems(tabID);
 
-        Dictionary<int, string> ownedItems = new Dictionary<int, string>();
-        // Slots below the owned count minus nine per earlier page show their item; for example 12
-        // owned on tab 1 reveals slots 0 to 2.
-        int remainCount = Saver.GetItem().Count - ( tabID* 9 );
+        Dictionary<int, string> ownedItems = Saver.GetItem();
+        // A slot shows its item when the id it holds on this tab is owned; for example on tab 1,
+        // slot 2 shows item 11.
         for (int i = 0; i < container.childCount; i++)
         {
-            if (i < remainCount)
+            if (ownedItems.ContainsKey(i + tabID * 9))
             {
                 container.GetChild(i).Find("item").gameObject.SetActive(true);
                 container.GetChild(i).Find("question").gameObject.SetActive(false);

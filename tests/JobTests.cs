@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -126,7 +127,8 @@ public class JobTests : Play
         Assert.Equal("banana", Object("ItemCamera/Cameras/Camera1/Container/item").GetComponent<MeshFilter>().mesh.name);
         Do("click UI/ShopPage/Mainboard/btns/btn_buy", "wait 1");
         Assert.True(Shown("UI/ShopPage/Mainboard/slot_flash"));
-        Do("wait 2");
+        // A tab pressed during the flash does not change the page the buy is on.
+        Do("click UI/ShopPage/Tabs/tab_1", "wait 2");
         Assert.Equal(2, Saver.GetItem().Count);
         Assert.Equal(200, Saver.GetCoin());
         int bought = Saver.GetItem().Keys.Max();
@@ -144,5 +146,12 @@ public class JobTests : Play
         Do("click UI/ShopPage/Mainboard/btn_close", "wait 1");
         Assert.False(Shown("UI/ShopPage"));
         Assert.False(Shown("ItemCamera/Cameras"));
+        // Random buys leave gaps in the owned ids: each slot shows whether its own item is owned,
+        // and UnlockByOrder fills the first gap.
+        Saver.SaveItem(new Dictionary<int, string> { { 0, "apple" }, { 1, "banana" }, { 3, "grape" } });
+        Do("click UI/WinPage/btn_shop", "wait 1");
+        Assert.All(Enumerable.Range(0, 9), i => Assert.Equal(i is 0 or 1 or 3, Shown("UI/ShopPage/Mainboard/Container/slot" + i + "/item")));
+        Do("send UI/ShopPage UnlockByOrder", "wait 1");
+        Assert.Equal(new[] { 0, 1, 2, 3 }, Saver.GetItem().Keys.OrderBy(k => k));
     }
 }
