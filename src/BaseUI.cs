@@ -10,9 +10,10 @@ public class BaseUI : MonoBehaviour {
     public void FadeInCanvasGroup(float duration = 0.3f)
     {
         gameObject.SetActive(true);
-        // Needs a CanvasGroup on this object; alpha is reset first so every fade-in starts from
-        // clear.
+        // Needs a CanvasGroup on this object; a fade still running is killed and alpha reset first,
+        // so every fade-in starts from clear and no earlier fade-out turns the object off.
         var cg = GetComponent<CanvasGroup>();
+        DOTween.Kill(cg);
         cg.alpha = 0;
         cg.DOFade(1, duration);
 
@@ -21,8 +22,7 @@ public class BaseUI : MonoBehaviour {
 
     public void FadeOutCanvasGroup(float duration = 0.3f)
     {
-        // The object is turned off only after the fade ends; fading in again before then can be
-        // undone by that callback.
+        // The object is turned off only after the fade ends; fading in again before then kills it.
         GetComponent<CanvasGroup>(). DOFade(0, duration).OnComplete(() =>
         {
             gameObject.SetActive(false);
@@ -33,6 +33,7 @@ public class BaseUI : MonoBehaviour {
     {
         t.gameObject.SetActive(true);
         var cg = t.GetComponent<CanvasGroup>();
+        DOTween.Kill(cg);
         cg.alpha = 0;
         cg.DOFade(1, duration).SetUpdate(true);
 

@@ -101,7 +101,7 @@ public class Game : Singleton<Game> {
         // When the window runs out without a second press, the state is reset so the next Back
         // press counts as a first press again.
         if (fading == true) {
-            time += Time.deltaTime;
+            time += Time.unscaledDeltaTime;
             if (time >= 3) {
 
                 startFadingTimep = 0;
@@ -117,17 +117,14 @@ public class Game : Singleton<Game> {
 
     /// <summary>
     /// Normal_Exit runs whenever the state machine leaves Normal (to Pause, Wait or GameOver), so a
-    /// pause also snapshots and clears the timer and move count used by LogWin and LogRestart.
+    /// pause also snapshots the timer and move count used by LogWin and LogRestart; both are cleared
+    /// only when a level starts.
     /// </summary>
     void Normal_Exit() {
         // Only the remainder under a minute is kept: a 75.4 second level gives 75.4 % 60 = 15.4,
         // rounded to 15.
         seconds = Mathf.RoundToInt(timer % 60);
         this.moveCounter = player.MoveCounter;
-        // The player's counter is cleared here so the next stretch of Normal play starts counting
-        // moves from zero.
-        player.MoveCounter = 0;
-        timer = 0;
         Debug.Log("--------------------Sec:" + seconds);
     }
 
@@ -241,6 +238,9 @@ public class Game : Singleton<Game> {
     /// </summary>
     public void UmengStartLevel(int Level) {
         AliyunLog.Instance.LevelLog(EMLevelState.enter, 0, 0);
+        // A new level counts its play time and moves from zero.
+        player.MoveCounter = 0;
+        timer = 0;
         fsm.ChangeState(GameStates.Normal);
         if (Localization.Instance.language == Language.Chinese) return;
         Saver.CallJavaScripts("StartLevel", Level.ToString());

@@ -181,7 +181,8 @@ public class Player : Singleton<Player> {
 
     public void Hide()
     {
-        // Kills tweens still running on the mesh, such as a pending Show scale, before hiding it.
+        // Kills tweens still running on the mesh, such as a pending Show scale or its delayed
+        // activation, before hiding it.
         DOTween.Kill(mesh);
         mesh.gameObject.SetActive(false);
         fsm.ChangeState(States.NonActive);
@@ -189,8 +190,8 @@ public class Player : Singleton<Player> {
     }
 
     /// <summary>
-    /// The mesh is turned on after delay by a separate call, while the scale tween waits the same
-    /// delay; the state becomes Wait only once it reaches full size.
+    /// The mesh is turned on after delay by a separate call on the mesh, while the scale tween waits
+    /// the same delay; the state becomes Wait only once it reaches full size.
     /// </summary>
     public void Show(float delay=0)
     {
@@ -199,7 +200,7 @@ public class Player : Singleton<Player> {
         DOVirtual.DelayedCall(delay, () =>
         {
             mesh.gameObject.SetActive(true);
-        });
+        }).SetTarget(mesh);
         mesh.DOScale(Vector3.one, 0.35f).SetEase(Ease.OutBack).SetDelay(delay).OnComplete(()=>
             {
                 fsm.ChangeState(States.Wait);
