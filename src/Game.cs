@@ -24,11 +24,11 @@ public class Game : Singleton<Game> {
 
     int screenshotID;
 
-    int startFadingTimep;
+    int backPressCount;
 
-    private bool fading;
+    private bool backWindowOpen;
 
-    private float time;
+    private float backWindowTime;
 	
 	int seconds;
 
@@ -85,14 +85,14 @@ public class Game : Singleton<Game> {
         // calls ExitSDK.
         if(Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape)) {
 
-            if (startFadingTimep == 0) {
-                startFadingTimep++;
-                fading = true;
+            if (backPressCount == 0) {
+                backPressCount++;
+                backWindowOpen = true;
 
             } else {
-                startFadingTimep = 0;
-                time = 0;
-                fading = false;
+                backPressCount = 0;
+                backWindowTime = 0;
+                backWindowOpen = false;
                 Saver.CallJavaScripts("ExitSDK");
 
             }
@@ -100,13 +100,13 @@ public class Game : Singleton<Game> {
 
         // When the window runs out without a second press, the state is reset so the next Back
         // press counts as a first press again.
-        if (fading == true) {
-            time += Time.unscaledDeltaTime;
-            if (time >= 3) {
+        if (backWindowOpen == true) {
+            backWindowTime += Time.unscaledDeltaTime;
+            if (backWindowTime >= 3) {
 
-                startFadingTimep = 0;
-                time = 0;
-                fading = false;
+                backPressCount = 0;
+                backWindowTime = 0;
+                backWindowOpen = false;
             }
         }
     }

@@ -8,7 +8,7 @@ using Sirenix.Serialization;
 using UnityEngine.U2D;
 using System;
 
-#region Player Struct
+#region Player
 
 /// <summary>
 /// Slides across the grid one cell per tween; while a slide runs the state is Moving, so
@@ -54,7 +54,7 @@ public class Player : Singleton<Player> {
     bool isPause;
     public States state;
 
-    #region region
+    #region State machine
     public StateMachine<States> fsm;
 
     void Wait_Enter()

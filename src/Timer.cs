@@ -12,7 +12,7 @@ public class Timer : Singleton<Timer>
 
     long m_GameTime;
     public long GameTime { get { return m_GameTime; } set { m_GameTime = value; } }
-    long tpmeUpdateTime;
+    long updateTime;
 
     bool m_IsBackstage;
     long exitAppTime;
@@ -38,7 +38,7 @@ public class Timer : Singleton<Timer>
     protected override void Awake()
     {
         base.Awake();
-        tpmeUpdateTime = long.Parse(Saver.GetUpdateTime());
+        updateTime = long.Parse(Saver.GetUpdateTime());
         StartCoroutine(RegisterTime());
     }
     
@@ -51,30 +51,30 @@ public class Timer : Singleton<Timer>
             // Counts in whole seconds, so Consts.oneday_stamp must be in the same unit as
             // GameTime.
             m_GameTime++;
-            if (m_GameTime >= tpmeUpdateTime)
+            if (m_GameTime >= updateTime)
             {
                 // Skips every missed day at once: with a day of 86400 and the clock 200000 past
                 // the mark, k is 2 and the mark moves on by 3 days.
-                long k = (m_GameTime - tpmeUpdateTime) / Consts.oneday_stamp;
-                tpmeUpdateTime += Consts.oneday_stamp * (k + 1);
-                Saver.SetUpdateTime(tpmeUpdateTime.ToString());
+                long k = (m_GameTime - updateTime) / Consts.oneday_stamp;
+                updateTime += Consts.oneday_stamp * (k + 1);
+                Saver.SetUpdateTime(updateTime.ToString());
                 // The share reward becomes available again each time a new day starts.
                 Saver.SetFirstShare(0);
 
                 if (Saver.IsFirstTimeLogin())
                 {
                     PlayerPrefs.SetString("IsFirstTimeLogin", m_GameTime.ToString());
-                    PlayerPrefs.SetString("GiftCanGetTime", tpmeUpdateTime.ToString());
+                    PlayerPrefs.SetString("GiftCanGetTime", updateTime.ToString());
                 }
             }
             yield return new WaitForSeconds(1);
         }
     }
 
-    void OnApplicationPause(bool focus)
+    void OnApplicationPause(bool pauseStatus)
     {
         //离开游戏
-        if (focus)
+        if (pauseStatus)
         {
             Debug.Log("-------离开游戏   :" );
             AliyunLog.Instance.UserdataLog(EMLoginState.exitgame);

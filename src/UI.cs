@@ -292,15 +292,15 @@ public class UI : Singleton<UI>
         }
     }
 
-    int num;
+    int closeBannerCount;
     /// <summary>
     /// The first close hides the banner for 60 seconds, the second for 120; from the third on the
     /// banner stays closed until restart.
     /// </summary>
     public void PlayerCloseBanner()
     {
-        num++;
-        switch (num)
+        closeBannerCount++;
+        switch (closeBannerCount)
         {
             case 1:
                 withTime = 60;

@@ -66,7 +66,7 @@ public class WinPage : BaseUI
 
         // This runs last, because for Chinese Android it hides the ad button that the lines above
         // leave alone.
-        IsShowGuoNeiPage();
+        ShowGuoNeiPage();
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ public class WinPage : BaseUI
     /// free coins start hidden and are re-shown by native callbacks such as ShowRate, ShowShare and
     /// ShowDoubleADBtn.
     /// </summary>
-    private void IsShowGuoNeiPage()
+    private void ShowGuoNeiPage()
     {
         if (Singleton<Localization>.Instance.language == Language.Chinese)
         {
@@ -390,7 +390,7 @@ public class WinPage : BaseUI
         IsShowGift = true;
     }
     /// <summary>
-    /// Marks the gift as claimed, so IsShowGuoNeiPage hides btn_gift on later shows.
+    /// Marks the gift as claimed, so ShowGuoNeiPage hides btn_gift on later shows.
     /// </summary>
     void GetGift()
     {
