@@ -46,20 +46,18 @@ public class Game : Singleton<Game> {
 
         UI.Instance.Init();
 
-        var fullPath = Consts.Path_Data_Item;
         // Every ItemDataBase asset under the item data path is appended to the list, which may
         // already hold entries set in the Inspector.
-        List<UnityEngine.Object> tempitemList = new List<UnityEngine.Object>(Resources.LoadAll(fullPath, typeof(ItemDataBase)));
+        List<UnityEngine.Object> tempitemList = new List<UnityEngine.Object>(Resources.LoadAll(Consts.Path_Data_Item, typeof(ItemDataBase)));
 
         for (int i = 0; i < tempitemList.Count; i++) {
             ItemDataBase item = tempitemList[i] as ItemDataBase;
             itemList.Add(item);
         }
 
-        var item2s = Saver.GetItem();
         // When no saved items exist the first shop item is unlocked, so a new player always owns
         // something.
-        if (item2s.Count <= 0) {
+        if (Saver.GetItem().Count <= 0) {
             UI.Instance.shopPage.Unlock(0, true);
         }
 
@@ -129,8 +127,7 @@ public class Game : Singleton<Game> {
     }
 
     public string GetRegtime() {
-        string fanny = PlayerPrefs.GetString("IsFirstTimeLogin", "0");
-        return fanny;
+        return PlayerPrefs.GetString("IsFirstTimeLogin", "0");
     }
 
     int GetPlayerMoveCount() {
@@ -184,8 +181,7 @@ public class Game : Singleton<Game> {
     }
 
     int GetUnlockedItems() {
-        var items2 = Saver.GetItem();
-        return items2.Count;
+        return Saver.GetItem().Count;
     }
 
     int CurrentLevelCoins() {

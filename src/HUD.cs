@@ -21,7 +21,7 @@ public class HUD : MonoBehaviour
         health.text = currentHP.ToString();
         // Gives a fill from 0 to 1; with maxHP 0 the float division gives infinity or NaN instead
         // of throwing.
-        fill.fillAmount = (float)currentHP / (float)maxHP;
+        fill.fillAmount = (float)currentHP / maxHP;
     }
 
     public void FloatingNumber(int damageAmount)

@@ -97,7 +97,6 @@ public class Player : Singleton<Player> {
     /// </summary>
     void Move(Direction dir)
     {
-        moviableGrid = new List<Grid>();
         moviableGrid = GridManager.Instance.GetMovableGrids(dir, row, col);
         if (moviableGrid.Count <= 0)
         {

@@ -41,7 +41,7 @@ public class ShopPage : MonoBehaviour
         slot_flash = mainboard.Find("slot_flash");
         price_text = transform.Find("Mainboard/btns/btn_buy/Price/text").GetComponent<TextMeshProUGUI>();
         btn_buy = transform.Find("Mainboard/btns/btn_buy");
-        priceOBJ = btn_buy.transform.Find("Price");
+        priceOBJ = btn_buy.Find("Price");
         slotList = new List<Transform>();
         // slotList keeps child order, so slot index i is child i of Container, the same index
         // GetSlotID returns.
@@ -78,7 +78,6 @@ public class ShopPage : MonoBehaviour
         // slides down from y 1200.
         btn_buy.localScale = Vector2.zero;
 
-        Transform container = transform.Find("Mainboard/Container");
         foreach (Transform child in container)
         {
             child.localScale = Vector2.zero;
@@ -148,11 +147,7 @@ public class ShopPage : MonoBehaviour
     //Logic
     public void UnlockByOrder()
     {
-        List<ItemDataBase> itemList = Game.Instance.itemList;
-        Dictionary<int, string> remainingItems = new Dictionary<int, string>();
-        Dictionary<int, string> unlockedItems = new Dictionary<int, string>();
-
-        unlockedItems = Saver.GetItem();
+        Dictionary<int, string> unlockedItems = Saver.GetItem();
 
         // Unlocks items in order: the next id is the lowest one not yet owned.
         int index = 0;
@@ -212,9 +207,7 @@ public class ShopPage : MonoBehaviour
         foreach (Transform tab in transform.Find("Tabs")) tab.GetComponent<Button>().interactable = false;
         List<ItemDataBase> itemList = Game.Instance.itemList;
         Dictionary<int, string> remainingItems = new Dictionary<int, string>();
-        Dictionary<int, string> unlockedItems = new Dictionary<int, string>();
-
-        unlockedItems = Saver.GetItem();
+        Dictionary<int, string> unlockedItems = Saver.GetItem();
         for (int i = 0; i < itemList.Count; i++)
         {
             ItemDataBase t = itemList[i];
@@ -265,7 +258,7 @@ public class ShopPage : MonoBehaviour
         copy.Remove(currentID);
         int target = copy[UnityEngine.Random.Range(0, copy.Count)];
         currentID = target;
-        slot_flash.transform.localPosition = slotList[GetSlotID(target)].transform.localPosition;
+        slot_flash.localPosition = slotList[GetSlotID(target)].localPosition;
         if (--_flashTimes <= 0)
         {
             DOVirtual.DelayedCall(0.5f, () => { slot_flash.gameObject.SetActive(false); Unlock(currentID); });
@@ -307,12 +300,12 @@ public class ShopPage : MonoBehaviour
         if (coin< unlockPrice)
         {
             btn_buy.GetComponent<Button>().interactable = false;
-            btn_buy.transform.Find("text").GetComponent<TextMeshProUGUI>().text = Singleton<Localization>.Instance.LUnlockNeed+ (unlockPrice - coin).ToString();
+            btn_buy.Find("text").GetComponent<TextMeshProUGUI>().text = Singleton<Localization>.Instance.LUnlockNeed+ (unlockPrice - coin).ToString();
         }
         else
         {
             btn_buy.GetComponent<Button>().interactable = true;
-            btn_buy.transform.Find("text").GetComponent<TextMeshProUGUI>().text = Singleton<Localization>.Instance.LGet;
+            btn_buy.Find("text").GetComponent<TextMeshProUGUI>().text = Singleton<Localization>.Instance.LGet;
         }
     }
 
@@ -409,7 +402,7 @@ public class ShopPage : MonoBehaviour
         {
             // All tabs are reset to tinted 144x160 first, then the chosen tab becomes white and
             // grows to a height of 180.
-            child.GetComponent<Image>().color = new Color32((byte)200, (byte)220, (byte)255, 255);
+            child.GetComponent<Image>().color = new Color32(200, 220, 255, 255);
             child.GetComponent<RectTransform>().sizeDelta = new Vector2(144, 160);
         }
 

@@ -25,7 +25,7 @@ public class UIBase : MonoBehaviour
     {
         t.gameObject.SetActive(true);
         ShowPannel(t);
-        StartCoroutine(IEHidePannel(t, duration)); ;
+        StartCoroutine(IEHidePannel(t, duration));
     }
 
     private IEnumerator IEHidePannel(Transform t, float duration)

@@ -59,7 +59,7 @@ public class WinPage : BaseUI
 
         // The banner pops from zero to full size with an overshoot, taking 1 second.
         banner.localScale = Vector2.zero;
-        banner.DOScale(Vector2.one, 1f).SetEase(Ease.OutBack).OnComplete(() => { });
+        banner.DOScale(Vector2.one, 1f).SetEase(Ease.OutBack);
         Debug.Log(totalItems);
         UpdateCollectButton(totalItems);
         CheckPip();
@@ -302,13 +302,13 @@ public class WinPage : BaseUI
     {
         Transform p = transform.Find("Guonei/Popup");
         p.gameObject.SetActive(true);
-        p.transform.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "五星好评有礼";
-        p.transform.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "五星好评即可免费领取500金币哦！";
-        p.transform.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "马上评论";
-        p.transform.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { GoToRate(); });
+        p.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "五星好评有礼";
+        p.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "五星好评即可免费领取500金币哦！";
+        p.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "马上评论";
+        p.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { GoToRate(); });
     }
 
     void GoToRate()
@@ -323,23 +323,23 @@ public class WinPage : BaseUI
     {
         Transform p = transform.Find("Guonei/Popup");
         p.gameObject.SetActive(true);
-        p.transform.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "每日分享礼包";
+        p.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "每日分享礼包";
 
         // GetFirstShare picks which of the two texts is shown; the button works either way.
         if (Saver.GetFirstShare())
         {
-            p.transform.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "每日首次分享可免费领取100金币！";
+            p.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "每日首次分享可免费领取100金币！";
         }
         else
         {
-            p.transform.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "每日首次分享奖励已领取！";
+            p.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "每日首次分享奖励已领取！";
         }
 
-        p.transform.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "分享给好友";
-        p.transform.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { GoToShare(); });
+        p.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "分享给好友";
+        p.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { GoToShare(); });
     }
 
     void GoToShare()
@@ -371,21 +371,21 @@ public class WinPage : BaseUI
         // The unlock time is read from PlayerPrefs as a string and parsed to long. A stored value
         // that is not numeric throws here.
         giftCanGetTime = long.Parse(PlayerPrefs.GetString("GiftCanGetTime", "1514736000"));
-        p.transform.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "新手礼包";
-        p.transform.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "领取";
+        p.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "新手礼包";
+        p.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "领取";
         // IsCanGet is set only by Update, so the first open always shows the waiting text, and
         // Update then turns on the button.
         if (IsCanGet)
         {
-            p.transform.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "获得500金币！";
-            p.transform.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
-            p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
-            p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
-            p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { GetGift(); });
+            p.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "获得500金币！";
+            p.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
+            p.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
+            p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
+            p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { GetGift(); });
         }
         else
         {
-            p.transform.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "第二天可免费领取500金币！";
+            p.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "第二天可免费领取500金币！";
         }
         IsShowGift = true;
     }
@@ -396,7 +396,7 @@ public class WinPage : BaseUI
     {
         Singleton<VFXManager>.Instance.PlayUIMovingVFX("coin_moving", Singleton<UI>.Instance.globalPage.coinImage, transform.Find("Guonei/Container/btn_gift"), 500);
         Saver.SetIsGetGift(1);
-        StartCoroutine(Singleton<UI>.Instance.CloseBtnEffect(transform.Find("Guonei/Container/btn_gift").gameObject.transform));
+        StartCoroutine(Singleton<UI>.Instance.CloseBtnEffect(transform.Find("Guonei/Container/btn_gift")));
         OnClosePopup();
     }    
 
@@ -471,13 +471,13 @@ public class WinPage : BaseUI
     {
         Transform p = transform.Find("Guonei/Popup");
         p.gameObject.SetActive(true);
-        p.transform.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "免费金币";
-        p.transform.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "观看一段视频免费领取100金币！";
-        p.transform.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "立即观看";
-        p.transform.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
-        p.transform.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { ShowVideo(); });
+        p.Find("Mainboard/title").GetComponent<TextMeshProUGUI>().text = "免费金币";
+        p.Find("Mainboard/text").GetComponent<TextMeshProUGUI>().text = "观看一段视频免费领取100金币！";
+        p.Find("Mainboard/btn_ok/text").GetComponent<TextMeshProUGUI>().text = "立即观看";
+        p.Find("Mainboard/countdown").GetComponent<TextMeshProUGUI>().text = "";
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().interactable = true;
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.RemoveAllListeners();
+        p.Find("Mainboard/btn_ok").GetComponent<Button>().onClick.AddListener(() => { ShowVideo(); });
     }
 
     /// <summary>
@@ -524,7 +524,7 @@ public class WinPage : BaseUI
     {
         Singleton<VFXManager>.Instance.PlayUIMovingVFX("coin_moving", Singleton<UI>.Instance.globalPage.coinImage, transform.Find("Guonei/Container/btn_rate"), 500);
         Saver.SetIsComment(1);
-        StartCoroutine(Singleton<UI>.Instance.CloseBtnEffect(transform.Find("Guonei/Container/btn_rate").gameObject.transform));
+        StartCoroutine(Singleton<UI>.Instance.CloseBtnEffect(transform.Find("Guonei/Container/btn_rate")));
     }
 
     public void ShareCallBack()

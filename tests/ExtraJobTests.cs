@@ -109,7 +109,7 @@ public class ExtraJobTests : Play
         Start("Chinese");
         Win();
         long mark = long.Parse(Saver.GetUpdateTime());
-        Assert.InRange(mark - Saver.GetNowTime(), 86390, 86400);
+        Assert.InRange(mark - Saver.GetNowTime(), Consts.oneday_stamp - 10, Consts.oneday_stamp);
         Assert.Equal(mark.ToString(), PlayerPrefs.GetString("GiftCanGetTime"));
         Assert.NotEqual("0", PlayerPrefs.GetString("IsFirstTimeLogin", "0"));
         Do("click " + P + "btn_close");

@@ -123,13 +123,13 @@ public class RuleTests : Play
     [Fact]
     public void DailyMarkSkipsEveryMissedDay()
     {
-        long mark = Saver.GetNowTime() - 3 * 86400 - 100;
+        long mark = Saver.GetNowTime() - 3 * Consts.oneday_stamp - 100;
         PlayerPrefs.path = Prefs;
         Saver.SetUpdateTime(mark.ToString());
         Saver.SetFirstShare(1);
         Start();
         Do("wait 1.1");
-        Assert.Equal((mark + 4 * 86400).ToString(), Saver.GetUpdateTime());
+        Assert.Equal((mark + 4 * Consts.oneday_stamp).ToString(), Saver.GetUpdateTime());
         Assert.True(Saver.GetFirstShare());
     }
 
@@ -139,7 +139,7 @@ public class RuleTests : Play
         long now = Saver.GetNowTime();
         PlayerPrefs.path = Prefs;
         PlayerPrefs.SetString("IsFirstTimeLogin", now.ToString());
-        Saver.SetUpdateTime((now + 86400).ToString());
+        Saver.SetUpdateTime((now + Consts.oneday_stamp).ToString());
         PlayerPrefs.SetString("GiftCanGetTime", (now + 40).ToString());
         Start("Chinese");
         Win();
